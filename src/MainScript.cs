@@ -817,6 +817,7 @@ public class MainScript : MonoBehaviour
 			rect.x = UnityEngine.Random.Range(-270f, 270f);
 			rect.y = UnityEngine.Random.Range(-300f, 300f);
 			soulButton.localPosition = rect;
+			soulButton.GetComponent<Button>().onClick.AddListener(() => soulClick(soulButton));
 		}
 
 		if (isSoulFull)
@@ -1420,8 +1421,7 @@ public class MainScript : MonoBehaviour
 					rect.x = UnityEngine.Random.Range(-270f, 270f);
 					rect.y = UnityEngine.Random.Range(-300f, 300f);
 					soulButton.localPosition = rect;
-					// Only these runtime-spawned points get a listener here. The ones created in
-					// soulButtonClick get none in this method.
+					// Each point gets the same listener as the ones soulButtonClick creates.
 					soulButton.GetComponent<Button>().onClick.AddListener(() => soulClick(soulButton));
 				}
 
