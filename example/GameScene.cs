@@ -186,6 +186,7 @@ public class GameScene
 			line.Append(" " + Worn(own));
 		}
 		int length = line.Length;
+		bool rows = node == List(main.menusScroll) || node == List(main.itemsScroll);
 		List<Transform> groups = new List<Transform>();
 		for (int i = 0; i < node.childCount; i++)
 		{
@@ -201,7 +202,7 @@ public class GameScene
 			{
 				line.Append(" points to tap: " + child.childCount);
 			}
-			else if (node == List(main.menusScroll) || node == List(main.itemsScroll))
+			else if (rows)
 			{
 				line.Append(" " + i + ":" + image.sprite.name + (image.color.a < 1 ? "(dimmed)" : string.Empty));
 			}
