@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 public class GameScene
 {
-	private static readonly string[] categories = { "Hand", "Top", "Bottom", "Horn", "Hair", "Face", "Eye", "Shoes", "Leg", "Skin", "Wing", "Back" };
+	public static readonly string[] categories = { "Hand", "Top", "Bottom", "Horn", "Hair", "Face", "Eye", "Shoes", "Leg", "Skin", "Wing", "Back" };
 	public MainScript main;
 	public bool quit;
 	private Transform canvas;

@@ -12,7 +12,6 @@ using Xunit;
 /// </summary>
 public class GameTests
 {
-	private static readonly string[] categories = { "Hand", "Top", "Bottom", "Horn", "Hair", "Face", "Eye", "Shoes", "Leg", "Skin", "Wing", "Back" };
 	private const string WORN_AT_FIRST = "Character: Hand none Top Top00 Bottom Bottom00 Horn Horn00 Hair Hair00 Face Face00 Eye none Shoes Shoes00 Leg none Skin Skin00 Wing Wing00";
 
 	/// <summary>
@@ -45,12 +44,12 @@ public class GameTests
 
 	private static int Owned()
 	{
-		return categories.Sum(c => Owned(c));
+		return GameScene.categories.Sum(c => Owned(c));
 	}
 
 	private static void OwnAll()
 	{
-		foreach (string category in categories)
+		foreach (string category in GameScene.categories)
 		{
 			for (int j = 0; j < 41; j++)
 			{
@@ -74,7 +73,7 @@ public class GameTests
 		string screen = Start(true).Screen();
 		Assert.Contains(WORN_AT_FIRST, screen);
 		Assert.Contains("MainBack: Back00", screen);
-		Assert.Equal(new[] { 2, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 2 }, categories.Select(c => Owned(c)));
+		Assert.Equal(new[] { 2, 4, 4, 4, 4, 4, 4, 4, 4, 4, 4, 2 }, GameScene.categories.Select(c => Owned(c)));
 		Assert.Equal(1, PlayerPrefs.GetInt("hasSlot1", 0));
 		Assert.Equal(20, PlayerPrefs.GetInt("soulsToTap", 0));
 		Assert.Contains("PayText \"Buy all items?\" [PayYes Yes] [PayNo No] [Restore Restore purchase]", Play(Start(false), "Pay"));
