@@ -597,10 +597,14 @@ public class MainScript : MonoBehaviour
 		if (!isSoulFull)
 		{
 			// A stored time later than now, for example after the device clock was moved back,
-			// would stall the refill. The pool is reset to full and the timestamp to now instead.
+			// would stall the refill. The pool is reset to full, marked full, and the timestamp set
+			// to now instead.
 			if (lastSoulTime > DateTime.Now.Ticks)
 			{
 				PlayerPrefs.SetInt("soulsToTap", SOUL_MAX);
+				isSoulFull = true;
+				PlayerPrefs.SetInt("isSoulFull", 1);
+				lastSoulTime = DateTime.Now.Ticks;
 				timeRemain.gameObject.SetActive(false);
 				PlayerPrefs.SetString("lastSoulTime", DateTime.Now.Ticks + string.Empty);
 			}
