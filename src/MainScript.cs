@@ -693,14 +693,14 @@ public class MainScript : MonoBehaviour
 		// show something. With the row present, items shift down by one slot.
 		case 0:		case 1:		case 2:		case 3:		case 4:		case 6:		case 7:		case 8:		case 10:
 			{
-				Image image2 = UnityEngine.Object.Instantiate<Image>(this.itemPref);
-				image2.transform.SetParent(this.itemsContent.transform, false);
-				Vector2 localPosition2 = image2.rectTransform.localPosition;
-				localPosition2.y = -4f;
-				image2.rectTransform.localPosition = localPosition2;
-				image2.sprite = clearImage;
+				Image image = UnityEngine.Object.Instantiate<Image>(this.itemPref);
+				image.transform.SetParent(this.itemsContent.transform, false);
+				Vector2 localPosition = image.rectTransform.localPosition;
+				localPosition.y = -4f;
+				image.rectTransform.localPosition = localPosition;
+				image.sprite = clearImage;
 
-				image2.GetComponent<Button>().onClick.AddListener(delegate ()
+				image.GetComponent<Button>().onClick.AddListener(delegate ()
 				{
 					this.clearClick(tag, true);
 				});
@@ -817,10 +817,10 @@ public class MainScript : MonoBehaviour
 		{
 			var soulButton = Instantiate<RectTransform>(soulPref);
 			soulButton.SetParent(soulsArea, false);
-			Vector2 rect = soulButton.localPosition;
-			rect.x = UnityEngine.Random.Range(-270f, 270f);
-			rect.y = UnityEngine.Random.Range(-300f, 300f);
-			soulButton.localPosition = rect;
+			Vector2 localPosition = soulButton.localPosition;
+			localPosition.x = UnityEngine.Random.Range(-270f, 270f);
+			localPosition.y = UnityEngine.Random.Range(-300f, 300f);
+			soulButton.localPosition = localPosition;
 			soulButton.GetComponent<Button>().onClick.AddListener(() => soulClick(soulButton));
 		}
 
@@ -1111,22 +1111,22 @@ public class MainScript : MonoBehaviour
 	{
 		Transform childRand = randomBack.transform.GetChild(4).transform;
 		Transform childSlot = randomBack.transform.GetChild(5).transform;
-		Quaternion tmp = character.localRotation;
+		Quaternion charRotation = character.localRotation;
 		slotRightText.transform.parent.GetComponent<Button>().onClick.RemoveAllListeners();
 		slotLeftText.transform.parent.GetComponent<Button>().onClick.RemoveAllListeners();
 		int slotSaved = PlayerPrefs.GetInt("hasSlot" + slotNum, 0);
-		if (tmp.y == 0)
+		if (charRotation.y == 0)
 		{
 			for (int i = 0; i < childRand.childCount; i++)
 			{
-				int random = -1;
+				int minValue = -1;
 				// Face (5) and Skin (9) default to item 0 when a slot has no saved value, matching
 				// the rule that those categories are never empty.
 				if (i == 5 || i == 9)
 				{
-					random = 0;
+					minValue = 0;
 				}
-				int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], random);
+				int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], minValue);
 				Image img = childRand.Find(menuString[i]).GetComponent<Image>();
 				if (value >= 0)
 				{
@@ -1190,12 +1190,12 @@ public class MainScript : MonoBehaviour
 
 			for (int i = 0; i < childSlot.childCount; i++)
 			{
-				int random = -1;
+				int minValue = -1;
 				if (i == 5 || i == 9)
 				{
-					random = 0;
+					minValue = 0;
 				}
-				int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], random);
+				int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], minValue);
 				Image img = childSlot.Find(menuString[i]).GetComponent<Image>();
 				if (value >= 0)
 				{
@@ -1253,20 +1253,20 @@ public class MainScript : MonoBehaviour
 	{
 		Transform childRand = randomBack.transform.GetChild(4).transform;
 		Transform childSlot = randomBack.transform.GetChild(5).transform;
-		Quaternion tmp = character.localRotation;
+		Quaternion charRotation = character.localRotation;
 
-		if (tmp.y == 0)
+		if (charRotation.y == 0)
 		{
 			for (int i = 0; i < childRand.childCount; i++)
 			{
-				int random = -1;
+				int minValue = -1;
 				if (i == 5 || i == 9)
 				{
-					random = 0;
+					minValue = 0;
 				}
 				// Range's upper bound is exclusive for ints, and a lower bound of -1 makes "none"
 				// one possible outcome in the categories that allow it.
-				int value = UnityEngine.Random.Range(random, itemSprites[i].Length);
+				int value = UnityEngine.Random.Range(minValue, itemSprites[i].Length);
 				Image img = childRand.Find(menuString[i]).GetComponent<Image>();
 				if (value >= 0)
 				{
@@ -1322,12 +1322,12 @@ public class MainScript : MonoBehaviour
 
 			for (int i = 0; i < childSlot.childCount; i++)
 			{
-				int random = -1;
+				int minValue = -1;
 				if (i == 5 || i == 9)
 				{
-					random = 0;
+					minValue = 0;
 				}
-				int value = UnityEngine.Random.Range(random, itemSprites[i].Length);
+				int value = UnityEngine.Random.Range(minValue, itemSprites[i].Length);
 				Image img = childSlot.Find(menuString[i]).GetComponent<Image>();
 				if (value >= 0)
 				{
@@ -1394,12 +1394,12 @@ public class MainScript : MonoBehaviour
 	{
 		for (int i = 0; i < menuString.Length; i++)
 		{
-			int random = -1;
+			int minValue = -1;
 			if (i == 5 || i == 9)
 			{
-				random = 0;
+				minValue = 0;
 			}
-			int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], random);
+			int value = PlayerPrefs.GetInt("slot" + slotNum + menuString[i], minValue);
 			// Loaded values are written as the worn state first, then applied by setCharacter.
 			// setCharacter also fixes a -1 Back.
 			PlayerPrefs.SetInt(menuString[i], value);
@@ -1421,10 +1421,10 @@ public class MainScript : MonoBehaviour
 				{
 					var soulButton = Instantiate<RectTransform>(soulPref);
 					soulButton.SetParent(soulsArea, false);
-					Vector2 rect = soulButton.localPosition;
-					rect.x = UnityEngine.Random.Range(-270f, 270f);
-					rect.y = UnityEngine.Random.Range(-300f, 300f);
-					soulButton.localPosition = rect;
+					Vector2 localPosition = soulButton.localPosition;
+					localPosition.x = UnityEngine.Random.Range(-270f, 270f);
+					localPosition.y = UnityEngine.Random.Range(-300f, 300f);
+					soulButton.localPosition = localPosition;
 					// Each point gets the same listener as the ones soulButtonClick creates.
 					soulButton.GetComponent<Button>().onClick.AddListener(() => soulClick(soulButton));
 				}
