@@ -507,7 +507,7 @@ public class MainScript : MonoBehaviour
 		Vector2 sizeDelta = this.menusContent.sizeDelta;
 		// Every row is 100 units tall, and the -4 below offsets each row inside it. For example,
 		// row 3 sits at y = -304.
-		sizeDelta.y = (float)(menus.Length * 100);
+		sizeDelta.y = menus.Length * 100;
 		this.menusContent.sizeDelta = sizeDelta;
 
 		for (int i = 0; i < menus.Length; i++)
@@ -516,7 +516,7 @@ public class MainScript : MonoBehaviour
 			image.transform.SetParent(this.menusContent.transform, false);
 
 			Vector2 localPosition = image.rectTransform.localPosition;
-			localPosition.y = (float)(i * -100 - 4);
+			localPosition.y = i * -100 - 4;
 			image.rectTransform.localPosition = localPosition;
 
 			image.sprite = menus[i];
@@ -582,7 +582,7 @@ public class MainScript : MonoBehaviour
 
 		// While the pool is full, the refill timestamp is reset to now at startup, so idle time
 		// spent full earns nothing extra.
-		isSoulFull = PlayerPrefs.GetInt("isSoulFull", 0) == 0 ? false : true;
+		isSoulFull = PlayerPrefs.GetInt("isSoulFull", 0) != 0;
 		if(isSoulFull)
 		{
 			PlayerPrefs.SetInt("soulsToTap", SOUL_MAX);
@@ -716,7 +716,7 @@ public class MainScript : MonoBehaviour
 			Image image = UnityEngine.Object.Instantiate<Image>(this.itemPref);
 			image.transform.SetParent(this.itemsContent.transform, false);
 			Vector2 localPosition = image.rectTransform.localPosition;
-			localPosition.y = (float)((i + clearItem) * -100 - 4);
+			localPosition.y = (i + clearItem) * -100 - 4;
 			image.rectTransform.localPosition = localPosition;
 			image.sprite = sprites[i];
 			// Unowned items are dimmed to half alpha and not clickable.
@@ -1415,7 +1415,7 @@ public class MainScript : MonoBehaviour
 			// Refill one tappable point per elapsed period. lastSoulTime advances by exactly one
 			// period rather than jumping to now, so after a long absence one point is added per
 			// frame until the backlog is caught up or SOUL_MAX is reached.
-			if (lastSoulTime + SOUL_UP_TIME < System.DateTime.Now.Ticks)
+			if (lastSoulTime + SOUL_UP_TIME < DateTime.Now.Ticks)
 			{
 				if (pointBack.activeSelf)
 				{
@@ -1445,9 +1445,9 @@ public class MainScript : MonoBehaviour
 			}
 			else
 			{
-				// Seconds until the next point: the remaining ticks divided by 10000000 ticks per
-				// second, truncated. For example, 123456789 ticks left shows "12".
-				timeRemain.text = (int)((lastSoulTime + SOUL_UP_TIME - DateTime.Now.Ticks) / 10000000) + string.Empty;
+				// Seconds until the next point: the remaining ticks divided by the ticks per second,
+				// truncated. For example, 123456789 ticks left shows "12".
+				timeRemain.text = (lastSoulTime + SOUL_UP_TIME - DateTime.Now.Ticks) / TimeSpan.TicksPerSecond + string.Empty;
 			}
 		}
 		// On Android, the back key returns from the point screen and otherwise quits.
